@@ -1,0 +1,99 @@
+using LichTiViVN.ViewModels;
+using LichTiViVN.Views.DataTemplates;
+using Plugin.Calendars;
+using Plugin.Calendars.Abstractions;
+using System;
+using System.Collections.Generic;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace LichTiViVN.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SearchProgram : ContentPage
+    {
+        SearchProgramViewModel model;
+        /// <summary>
+        /// Page for programs now or soon on air, grouped by the view model's ProgramGroup keys;
+        /// data loads each time the page appears.
+        /// </summary>
+        public SearchProgram()
+        {
+            InitializeComponent();
+            this.Title = "C.TRÌNH ĐANG - SẮP PHÁT SÓNG";
+            model = new SearchProgramViewModel();
+            this.BindingContext = model;
+            // Group headers show each group's Key; the custom header template below renders that
+            // same Key as a bold strip.
+            lstView.GroupDisplayBinding = new Binding("Key", BindingMode.Default, null, null, null);
+            lstView.GroupHeaderTemplate = new DataTemplate(() => {
+
+                Label label = new Label();
+                label.VerticalTextAlignment = TextAlignment.Center;
+                label.SetBinding(Label.TextProperty, "Key", BindingMode.Default, null, null);
+                label.FontAttributes = FontAttributes.Bold;
+                label.FontSize = 22;
+                label.BackgroundColor =  Color.FromHex("#db7734");
+                label.TextColor = Color.White;
+                label.Margin = new Thickness(5, 10);
+
+                return new ViewCell { View = label };
+            });
+        }
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            // GetData runs on every appearance, so returning to the page reloads the list.
+            await model.GetData();
+            // An empty ProgramGroup after loading shows a notice as the list header instead of
+            // rows.
+            if (model.ProgramGroup.Count == 0)
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    lstView.SeparatorVisibility = SeparatorVisibility.None;
+                    lstView.Header = new StackLayout() { Children = { new Label() { Text = "Đang cập nhật dữ liệu.", FontAttributes = FontAttributes.Bold, Margin=new Thickness(10), VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center } } };
+                });
+            }
+
+        }
+        private async void LstView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            // Tapped items are expected to be Program; any other item type makes item null and the
+            // next line throws.
+            var item = e.Item as LichTiViVN.Models.Program;
+            string mess = item.channel.name + " - " + item.name + " - " + item.showingTime.ToString("dd/MM/yyyy HH:mm");
+            // The returned string is the tapped button's text, so the comparisons below must match
+            // these literals exactly.
+            var result = await this.DisplayActionSheet(mess, "Hủy bỏ", "Chia sẻ", "Thêm nhắc nhở");
+            if (result == "Chia sẻ")
+            {
+                await Share.RequestAsync(new ShareTextRequest
+                {
+                    Text = mess,
+                    Title = "Share Text"
+                });
+            }
+            else if (result == "Thêm nhắc nhở")
+            {
+                // A new calendar is created for every reminder added, named after the channel.
+                Calendar calendar = await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name, null);
+                CalendarEvent calevent = new CalendarEvent();
+                calevent.Location = "Chỗ nào có Tivi :)))";
+                calevent.Name = "Xem Tivi kênh " + item.channel.name;
+                calevent.Start = Convert.ToDateTime(item.showingTime);
+                // The event is given a fixed one-hour length, e.g. 20:00 to 21:00.
+                calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
+                CalendarEventReminder cal = new CalendarEventReminder();
+                cal.Method = CalendarReminderMethod.Alert;
+                // The alert fires ten minutes before Start, e.g. at 19:50 for a 20:00 program.
+                cal.TimeBefore = TimeSpan.FromMinutes(10);
+                calevent.Reminders = new List<CalendarEventReminder> { cal };
+                await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
+                await this.DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
+            }
+        }
+    }
+}
