@@ -74,9 +74,9 @@ namespace LichTiViVN.Views
         {
             // Assumes the app's main page is a MainPage; any other root page makes this cast
             // throw.
-            MainPage mainPage = (MainPage)Application.Current.MainPage;
+            MainPage mainPage = (MainPage)Xamarin.Forms.Application.Current.MainPage;
             mainPage.Detail = new Xamarin.Forms.NavigationPage(new HomeTabbedPage());
-            Application.Current.MainPage = mainPage;
+            Xamarin.Forms.Application.Current.MainPage = mainPage;
         }
         private async void LstChannel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -1,0 +1,70 @@
+// Stand-in for Plugin.Calendars: keeps the calendars and their events in memory, as the phone's
+// calendar would, so that they can be read back.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Plugin.Calendars.Abstractions;
+
+namespace Plugin.Calendars
+{
+    public static class CrossCalendars
+    {
+        public static CalendarsImplementation Current { get; } = new CalendarsImplementation();
+    }
+
+    public class CalendarsImplementation
+    {
+        public Dictionary<Calendar, List<CalendarEvent>> Events { get; } = new Dictionary<Calendar, List<CalendarEvent>>();
+
+        public Task<Calendar> CreateCalendarAsync(string name, string color = null)
+        {
+            var calendar = new Calendar { Name = name, Color = color };
+            lock (Events)
+                Events.Add(calendar, new List<CalendarEvent>());
+            return Task.FromResult(calendar);
+        }
+
+        public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
+        {
+            lock (Events)
+            {
+                if (!Events.TryGetValue(calendar, out var events))
+                    throw new ArgumentException("Unknown calendar " + calendar.Name);
+                if (!events.Contains(calendarEvent))
+                    events.Add(calendarEvent);
+            }
+            return Task.CompletedTask;
+        }
+    }
+}
+
+namespace Plugin.Calendars.Abstractions
+{
+    public class Calendar
+    {
+        public string Name { get; set; }
+        public string Color { get; set; }
+    }
+
+    public class CalendarEvent
+    {
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string Location { get; set; }
+        public DateTime Start { get; set; }
+        public DateTime End { get; set; }
+        public IList<CalendarEventReminder> Reminders { get; set; }
+    }
+
+    public class CalendarEventReminder
+    {
+        public CalendarReminderMethod Method { get; set; }
+        public TimeSpan TimeBefore { get; set; }
+    }
+
+    public enum CalendarReminderMethod
+    {
+        Default,
+        Alert
+    }
+}
