@@ -36,7 +36,7 @@ namespace LichTiViVN.ViewModels
 
             var content = JsonConvert.SerializeObject(model);
             HttpContent httpContent = new StringContent(content, Encoding.UTF8, "application/json");
-            var result = await Helper.PostURI(new Uri("http://tvguide.example/api/nha-cung-cap/List-Channel-By-Id"), httpContent);
+            var result = await Helper.PostURI(new Uri(Contants.UrlContant.GetListChannelsUrl), httpContent);
             var channels = JsonConvert.DeserializeObject<List<Channel>>(result);
 
 

@@ -74,7 +74,7 @@ namespace LichTiViVN.ViewModels
         /// </summary>
         public async Task getMenuTask()
         {
-            string uri = "http://api.example/api/nha-cung-cap/list";
+            string uri = Contants.UrlContant.NhaCungCapUrl;
             string content = await Helper.GetStringAsync(uri);
 
             // A null or "null" response deserializes to null, and the query below then throws.

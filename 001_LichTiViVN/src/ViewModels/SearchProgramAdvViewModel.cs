@@ -69,7 +69,7 @@ namespace LichTiViVN.ViewModels
 
             var c = new StringContent(json, Encoding.UTF8, "application/json");
 
-            string data = await Helper.PostURI(new Uri("http://api.example/api/channel/Get-List-Program-By-Key"), c);
+            string data = await Helper.PostURI(new Uri(Contants.UrlContant.GetProgramsSearch), c);
             // The loading dialog is hidden only after a normal return; if the post throws, it
             // stays on screen.
             dialogs.HideLoading();

@@ -78,7 +78,7 @@ namespace LichTiViVN.ViewModels
         {
             var dialogs = UserDialogs.Instance;
             dialogs.ShowLoading("Đang tải dữ liệu");
-            string uri = "http://api.example/api/channel/Get-List-Program-By-Time";
+            string uri = Contants.UrlContant.GetProgramsByTime;
             var content = await Helper.GetStringAsync(uri);
             dialogs.HideLoading();
 

@@ -82,7 +82,7 @@ namespace LichTiViVN.Views
 
             var content = new StringContent(jsonRequest, Encoding.UTF8, "application/json");
 
-            var data = await Helper.PostURI(new Uri("http://api.tvguide.example/api/channel/Get-List-Program-Favorite"), content);
+            var data = await Helper.PostURI(new Uri(Contants.UrlContant.GetProgramsChannelFavorite), content);
 
             List<Program> channels;
             // An empty reply counts as no programmes rather than being handed to the JSON parser.

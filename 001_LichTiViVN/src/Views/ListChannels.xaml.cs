@@ -106,7 +106,7 @@ namespace LichTiViVN.Views
                 ChannelModel.ChannelId = item.id;
                 string jsonString = JsonConvert.SerializeObject(ChannelModel);
                 HttpContent content = new StringContent(jsonString, Encoding.UTF8, "application/json");
-                var data = await Helper.PostURI(new Uri("http://tvschedule.example/api/channel/Get-List-Program"), content);
+                var data = await Helper.PostURI(new Uri(Contants.UrlContant.GetListProgramsUrl), content);
                 List<Program> channels;
                 // An empty response becomes an empty list, so the detail page still opens with no
                 // programmes.

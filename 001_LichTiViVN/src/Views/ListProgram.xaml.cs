@@ -154,7 +154,7 @@ namespace LichTiViVN.Views
             model.ChannelId = _channel.id;
             String content = JsonConvert.SerializeObject(model);
             HttpContent c = new StringContent(content, Encoding.UTF8, "application/json");
-            var uri = new Uri("http://tvguide-api.example/api/channel/Get-List-Program");
+            var uri = new Uri(Contants.UrlContant.GetListProgramsUrl);
 
             var data = await Helper.PostURI(uri, c);
             var channels = new List<Program>();
