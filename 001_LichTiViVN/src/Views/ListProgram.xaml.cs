@@ -250,11 +250,10 @@ namespace LichTiViVN.Views
                                 // programme's own end time is not used.
                                 calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
                                 calevent.Description = "Xem " + item.name + " trên kênh " + _channel.name;
-                                // This reminder, 10 minutes before, is built but never attached to
-                                // calevent, so AddOrUpdateEventAsync does not receive it.
                                 var cal = new CalendarEventReminder();
                                 cal.Method = CalendarReminderMethod.Alert;
                                 cal.TimeBefore = TimeSpan.FromMinutes(10);
+                                calevent.Reminders = new List<CalendarEventReminder> { cal };
                                 await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
                                 await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
                                 DependencyService.Get<IAdInterstitial>().ShowAd();
@@ -280,6 +279,7 @@ namespace LichTiViVN.Views
                         var cal = new CalendarEventReminder();
                         cal.Method = CalendarReminderMethod.Alert;
                         cal.TimeBefore = TimeSpan.FromMinutes(10);
+                        calevent.Reminders = new List<CalendarEventReminder> { cal };
                         await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
                         await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
                         DependencyService.Get<IAdInterstitial>().ShowAd();
