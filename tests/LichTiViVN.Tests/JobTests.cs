@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LichTiViVN.Db;
+using LichTiViVN.Helpers;
+using LichTiViVN.Models;
+using LichTiViVN.ViewModels;
+using LichTiViVN.Views;
+using Plugin.Calendars;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+using static LichTiViVN.Tests.AppHarness;
+using Program = LichTiViVN.Models.Program;
+
+namespace LichTiViVN.Tests
+{
+    /// <summary>
+    /// One test a job of the app, through its own pages as App and the host join them.
+    /// </summary>
+    public class JobTests
+    {
+        static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy");
+        static readonly string Tomorrow = DateTime.Today.AddDays(1).ToString("dd/MM/yyyy");
+
+        static List<Channel> Channels(ListChannels page) => (List<Channel>)Named<CollectionView>(page, "lstChannel").ItemsSource;
+
+        static List<Grouping<string, Program>> Days(ListProgram page) =>
+            ((IEnumerable<Grouping<string, Program>>)Named<ListView>(page, "lstProgram").ItemsSource).ToList();
+
+        static ListProgram OpenChannel(MainPage main, string provider, string channel)
+        {
+            var channels = OpenProvider(main, provider);
+            Named<CollectionView>(channels, "lstChannel").SelectedItem = Channels(channels).First(c => c.name == channel);
+            WaitFor(() => Current(main) is ListProgram);
+            return (ListProgram)Current(main);
+        }
+
+        static void Press(ToolbarItem item) => ((IMenuItemController)item).Activate();
+
+        static TabbedPage Tabs(MainPage main) => (TabbedPage)Current(main);
+
+        [Fact]
+        public void Start_ShowsTheProvidersUnderTheirGroupsAndTheThreeTabs()
+        {
+            var main = Launch();
+            var groups = ((IEnumerable<Grouping<string, Child>>)Menu(main).ListView.ItemsSource).ToList();
+            Assert.Equal(new[] { "Truyền hình quốc gia", "Truyền hình cáp", "Truyền hình địa phương" }, groups.Select(g => g.Key));
+            Assert.Equal(new[] { "VTV", "VTC" }, groups[0].Select(p => p.name));
+            Assert.Collection(Tabs(main).Children, p => Assert.IsType<HomePage>(p), p => Assert.IsType<SearchProgram>(p), p => Assert.IsType<SearchProgramAdv>(p));
+        }
+
+        [Fact]
+        public void Provider_OpensItsChannels_MarksFavourites_LoadsAnotherDay_AndHomeGoesBack()
+        {
+            ClearFavourites();
+            var favourite = new ChannelDb { ChannelId = 202, ChannelName = "VTC7" };
+            App.Database.SaveChannelAsync(favourite).Wait();
+            var main = Launch();
+
+            var vtc = OpenProvider(main, "VTC");
+            Assert.Equal("VTC", vtc.Title);
+            Assert.Equal(new[] { "VTC1", "VTC7" }, Channels(vtc).Select(c => c.name));
+            Assert.Equal(new[] { false, true }, Channels(vtc).Select(c => c.Is_Favorite));
+            Assert.Equal(favourite.ID, Channels(vtc)[1].FavoriteId);
+
+            var vtv = OpenProvider(main, "VTV");
+            var today = Channels(vtv);
+            Named<DatePicker>(vtv, "dtePicker").Date = DateTime.Today.AddDays(1);
+            WaitFor(() => Channels(vtv) != today);
+            Assert.Equal(new[] { 7, 6, 4 }, Channels(vtv).Select(c => c.ProgramCount));
+            Assert.All(Channels(vtv).SelectMany(c => c.programs), p => Assert.Equal(Tomorrow, p.ShowTimeDate));
+
+            Press(vtv.ToolbarItems[0]);
+            Assert.IsType<HomeTabbedPage>(Current(main));
+        }
+
+        [Fact]
+        public void Channel_OpensItsProgrammesByDay_AndAnotherDayLoads()
+        {
+            var page = OpenChannel(Launch(), "SCTV", "SCTV2");
+            Assert.Equal("SCTV2", page.Title);
+            var day = Assert.Single(Days(page));
+            Assert.Equal(Today, day.Key);
+            Assert.Equal(new[] { "Phim truyện", "Du lịch", "Âm nhạc" }, day.Select(p => p.name));
+
+            Named<DatePicker>(page, "dtePicker").Date = DateTime.Today.AddDays(1);
+            WaitFor(() => Days(page)[0].Key == Tomorrow);
+            Assert.Equal(3, Assert.Single(Days(page)).Count);
+        }
+
+        [Fact]
+        public void Star_SavesTheFavourite_AndUnfavouriteRemovesIt()
+        {
+            ClearFavourites();
+            var main = Launch();
+            var page = OpenChannel(main, "VTV", "VTV3");
+            Assert.Equal(6, Days(page).Single().Count);
+            Press(page.ToolbarItems[0]);
+            WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 1);
+            var saved = App.Database.GetChannelsAsync().Result[0];
+            Assert.Equal((102, "VTV3", "VTV3", 11, 1, "vtv3", true), (saved.ChannelId, saved.ChannelName, saved.ChannelCode, saved.NhaCungCapId, saved.NhaCungCapParentId, saved.Ident00, saved.Is_LoadProgram));
+
+            SheetAnswer = "Bỏ yêu thích";
+            Press(OpenChannel(main, "VTV", "VTV3").ToolbarItems[0]);
+            WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 0);
+        }
+
+        [Fact]
+        public void HomeTab_ListsTheFavourites_OrSaysThereIsNone_AndOpensTheirProgrammes()
+        {
+            ClearFavourites();
+            var none = Named<CollectionView>(Tabs(Launch()).Children[0], "lstChannel");
+            WaitFor(() => none.EmptyView != null);
+            Assert.Equal("Bạn chưa có kênh yêu thích nào.", ((Label)((StackLayout)none.EmptyView).Children[0]).Text);
+
+            App.Database.SaveChannelAsync(new ChannelDb { ChannelId = 501, ChannelName = "HTV7", NhaCungCapId = 31, NhaCungCapParentId = 3 }).Wait();
+            var main = Launch();
+            var list = Named<CollectionView>(Tabs(main).Children[0], "lstChannel");
+            WaitFor(() => list.ItemsSource != null);
+            var favourite = Assert.Single((List<ChannelDb>)list.ItemsSource);
+            Assert.Equal("HTV7", favourite.name);
+
+            list.SelectedItem = favourite;
+            WaitFor(() => Current(main) is ListProgram);
+            var page = (ListProgram)Current(main);
+            Assert.Equal(new[] { Today, Tomorrow }, Days(page).Take(2).Select(d => d.Key));
+            Assert.All(Days(page), d => Assert.Equal(4, d.Count));
+        }
+
+        [Fact]
+        public void OnAirTab_ListsNowAndSoonByChannel_AndItsSearchBarFilters()
+        {
+            var tab = (SearchProgram)Tabs(Launch()).Children[1];
+            var model = (SearchProgramViewModel)tab.BindingContext;
+            tab.SendAppearing();
+            WaitFor(() => model.ProgramGroup.Count > 0);
+            Assert.Equal(11, model.ProgramGroup.Count);
+            Assert.All(model.ProgramGroup, g =>
+            {
+                Assert.Equal(g.Key, g[0].channel.name);
+                Assert.True(g[0].showingTime <= DateTime.Now && g.All(p => p.showingTime <= DateTime.Now.AddHours(3)));
+            });
+
+            var bar = Named<SearchBar>(tab, "SearchBar");
+            bar.Text = "Phim";
+            var found = model.ProgramGroup.SelectMany(g => g).ToList();
+            Assert.All(found, p => Assert.True(p.name.Contains("Phim") || p.genres.Contains("Phim")));
+            bar.Text = "";
+            Assert.Equal(11, model.ProgramGroup.Count);
+        }
+
+        [Fact]
+        public void SearchTab_FindsByWord_TodayOnLeavesOutPastDays_AndNoMatchAlerts()
+        {
+            var tab = (SearchProgramAdv)Tabs(Launch()).Children[2];
+            var model = (SearchProgramAdvViewModel)tab.BindingContext;
+            var bar = Named<SearchBar>(tab, "SearchBar");
+            void Search(string word)
+            {
+                var before = model.ProgramGroup;
+                bar.Text = word;
+                ((ISearchBarController)bar).OnSearchButtonPressed();
+                WaitFor(() => model.ProgramGroup != before);
+            }
+
+            Search("Olympia");
+            Assert.Equal(15, model.ProgramGroup.Count);
+            Assert.Contains("VTV3 - " + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), model.ProgramGroup.Select(g => g.Key));
+            Named<CheckBox>(tab, "is_not_all").IsChecked = true;
+            Search("Olympia");
+            Assert.Equal(new[] { "VTV3 - " + Today, "VTV3 - " + Tomorrow }, model.ProgramGroup.Take(2).Select(g => g.Key));
+            Assert.Equal(8, model.ProgramGroup.Count);
+
+            Search("không có từ này");
+            Assert.Empty(model.ProgramGroup);
+            Assert.Contains(Alerts, a => a.Contains("Không có chương trình"));
+        }
+    }
+}
