@@ -22,6 +22,12 @@ namespace LichTiViVN.Droid
     {
         static bool initialized;
 
+        /// <summary>
+        /// Held while work runs on the app's main thread, such as its start: an action begun on
+        /// the main thread from another thread waits for it, as it waits in the phone's looper.
+        /// </summary>
+        public static readonly object MainThread = new object();
+
         public static void Init()
         {
             if (initialized)
@@ -70,8 +76,12 @@ namespace LichTiViVN.Droid
         public static int Main()
         {
             Init();
-            var app = new App();
-            Show(app);
+            var app = default(App);
+            lock (MainThread)
+            {
+                app = new App();
+                Show(app);
+            }
             var main = (MainPage)app.MainPage;
             var menu = (MasterPageCus)main.Master;
             if (!WaitFor(() => menu.ListView.ItemsSource != null))
@@ -108,7 +118,11 @@ namespace LichTiViVN.Droid
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
             public string RuntimePlatform => Device.Android;
 
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action)
+            {
+                lock (MainThread)
+                    action();
+            }
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size == NamedSize.Large ? 22 : 14;
             public Color GetNamedColor(string name) => Color.Default;

@@ -44,8 +44,12 @@ namespace LichTiViVN.Tests
         /// </summary>
         public static MainPage Launch()
         {
-            var app = new App();
-            FormsHost.Show(app);
+            var app = default(App);
+            lock (FormsHost.MainThread)
+            {
+                app = new App();
+                FormsHost.Show(app);
+            }
             var main = (MainPage)app.MainPage;
             WaitFor(() => Menu(main).ListView.ItemsSource != null);
             return main;

@@ -7,6 +7,7 @@ using LichTiViVN.Models;
 using LichTiViVN.ViewModels;
 using LichTiViVN.Views;
 using Plugin.Calendars;
+using Plugin.Calendars.Abstractions;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Essentials;
@@ -177,6 +178,82 @@ namespace LichTiViVN.Tests
             Search("không có từ này");
             Assert.Empty(model.ProgramGroup);
             Assert.Contains(Alerts, a => a.Contains("Không có chương trình"));
+        }
+
+        /// <summary>
+        /// Taps a programme and shares it, then taps another and adds its reminder.
+        /// </summary>
+        static void ShareAndRemind(Action<Program> tap, string channel, Program shared, Program reminded)
+        {
+            SheetAnswer = "Chia sẻ";
+            tap(shared);
+            Assert.Equal(channel + " - " + shared.name + " - " + shared.showingTime.ToString("dd/MM/yyyy HH:mm"), Share.Shared.Last().Text);
+            Remind(tap, channel, reminded);
+        }
+
+        static void Remind(Action<Program> tap, string channel, Program program)
+        {
+            CrossCalendars.Current.Events.Clear();
+            SheetAnswer = "Thêm nhắc nhở";
+            tap(program);
+            WaitFor(() => CrossCalendars.Current.Events.Count == 1);
+            var calendar = CrossCalendars.Current.Events.Single();
+            Assert.Equal("Xem Tivi kênh " + channel, calendar.Key.Name);
+            var added = Assert.Single(calendar.Value);
+            Assert.Equal((program.showingTime, program.showingTime.AddHours(1)), (added.Start, added.End));
+            var reminder = Assert.Single(added.Reminders);
+            Assert.Equal((CalendarReminderMethod.Alert, TimeSpan.FromMinutes(10)), (reminder.Method, reminder.TimeBefore));
+        }
+
+        static void TapRow(ListView list, IEnumerable<Grouping<string, Program>> groups, Program program)
+        {
+            var group = groups.ToList().FindIndex(g => g.Contains(program));
+            list.NotifyRowTapped(group, groups.ElementAt(group).IndexOf(program));
+        }
+
+        [Fact]
+        public void ProgrammeTapped_SharesIt_OrAddsAReminder_OnEachOfTheThreeLists()
+        {
+            CrossPermissions.Current.Reset();
+            var main = Launch();
+            var schedule = OpenChannel(main, "VTV", "VTV1");
+            var lstProgram = Named<ListView>(schedule, "lstProgram");
+            var day = Days(schedule).Single();
+            ShareAndRemind(p => lstProgram.SelectedItem = p, "VTV1", day[0], day[1]);
+            Remind(p => lstProgram.SelectedItem = p, "VTV1", day[2]);
+
+            var onAir = (SearchProgram)Tabs(Launch()).Children[1];
+            var onAirModel = (SearchProgramViewModel)onAir.BindingContext;
+            onAir.SendAppearing();
+            WaitFor(() => onAirModel.ProgramGroup.Count > 0);
+            var onAirList = Named<ListView>(onAir, "lstView");
+            ShareAndRemind(p => TapRow(onAirList, onAirModel.ProgramGroup, p), "VTV3", onAirModel.ProgramGroup[1][0], onAirModel.ProgramGroup[1].Last());
+
+            var search = (SearchProgramAdv)Tabs(Launch()).Children[2];
+            var searchModel = (SearchProgramAdvViewModel)search.BindingContext;
+            Named<SearchBar>(search, "SearchBar").Text = "Bóng đá";
+            ((ISearchBarController)Named<SearchBar>(search, "SearchBar")).OnSearchButtonPressed();
+            WaitFor(() => searchModel.ProgramGroup.Count > 0);
+            var found = searchModel.ProgramGroup.SelectMany(g => g).ToList();
+            ShareAndRemind(p => TapRow(Named<ListView>(search, "lstView"), searchModel.ProgramGroup, p), found[0].channel.name, found[0], found[1]);
+        }
+
+        [Fact]
+        public void Reminder_OnListProgram_NeedsTheCalendarPermission()
+        {
+            CrossPermissions.Current.Reset();
+            CrossPermissions.Current.UserAnswer = PermissionStatus.Denied;
+            CrossCalendars.Current.Events.Clear();
+            var page = OpenChannel(Launch(), "VTC", "VTC1");
+            var day = Days(page).Single();
+            SheetAnswer = "Thêm nhắc nhở";
+            Named<ListView>(page, "lstProgram").SelectedItem = day[0];
+            WaitFor(() => Alerts.Any(a => a.StartsWith("Không có quyền")));
+            Assert.Empty(CrossCalendars.Current.Events);
+
+            CrossPermissions.Current.UserAnswer = PermissionStatus.Granted;
+            Remind(p => Named<ListView>(page, "lstProgram").SelectedItem = p, "VTC1", day[1]);
+            Assert.Contains(Alerts, a => a.StartsWith("Cần quyền truy cập"));
         }
     }
 }
