@@ -28,8 +28,7 @@ namespace Plugin.Calendars
         {
             lock (Events)
             {
-                if (!Events.TryGetValue(calendar, out var events))
-                    throw new ArgumentException("Unknown calendar " + calendar.Name);
+                var events = Events[calendar];
                 if (!events.Contains(calendarEvent))
                     events.Add(calendarEvent);
             }
