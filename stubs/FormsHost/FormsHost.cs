@@ -139,7 +139,25 @@ namespace LichTiViVN.Droid
             public string GetHash(string input) => throw new NotSupportedException();
             public string GetMD5Hash(string input) => throw new NotSupportedException();
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new UserStore();
+        }
+
+        /// <summary>
+        /// The app's own store, a folder in its local data folder, where Forms keeps its image cache.
+        /// </summary>
+        class UserStore : IIsolatedStorageFile
+        {
+            static readonly string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "UserStore");
+
+            static string Full(string path) => Path.Combine(Root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         class HostDeviceInfo : DeviceInfo

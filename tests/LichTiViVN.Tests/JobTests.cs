@@ -39,6 +39,13 @@ namespace LichTiViVN.Tests
             return (ListProgram)Current(main);
         }
 
+        static List<View> Row(ListChannels page, Channel channel)
+        {
+            var cell = (View)Named<CollectionView>(page, "lstChannel").ItemTemplate.CreateContent();
+            cell.BindingContext = channel;
+            return cell.Descendants().OfType<View>().Where(v => v.IsVisible).ToList();
+        }
+
         static void Press(ToolbarItem item) => ((IMenuItemController)item).Activate();
 
         static TabbedPage Tabs(MainPage main) => (TabbedPage)Current(main);
@@ -66,6 +73,9 @@ namespace LichTiViVN.Tests
             Assert.Equal(new[] { "VTC1", "VTC7" }, Channels(vtc).Select(c => c.name));
             Assert.Equal(new[] { false, true }, Channels(vtc).Select(c => c.Is_Favorite));
             Assert.Equal(favourite.ID, Channels(vtc)[1].FavoriteId);
+            var row = Row(vtc, Channels(vtc)[1]);
+            Assert.Contains(row.OfType<Label>(), l => l.Text == "VTC7");
+            Assert.Contains(row.OfType<Image>(), i => i.Source is FileImageSource file && file.File == "star.png");
 
             var vtv = OpenProvider(main, "VTV");
             var today = Channels(vtv);
@@ -73,6 +83,7 @@ namespace LichTiViVN.Tests
             WaitFor(() => Channels(vtv) != today);
             Assert.Equal(new[] { 7, 6, 4 }, Channels(vtv).Select(c => c.ProgramCount));
             Assert.All(Channels(vtv).SelectMany(c => c.programs), p => Assert.Equal(Tomorrow, p.ShowTimeDate));
+            Assert.Equal(new[] { Channels(vtv)[0].name, "7" }, Row(vtv, Channels(vtv)[0]).OfType<Label>().Select(l => l.Text));
 
             Press(vtv.ToolbarItems[0]);
             Assert.IsType<HomeTabbedPage>(Current(main));
