@@ -22,6 +22,8 @@ namespace LichTiViVN.Droid
     {
         static bool initialized;
 
+        static string LocalData => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
+
         /// <summary>
         /// Held while work runs on the app's main thread, such as its start: an action begun on
         /// the main thread from another thread waits for it, as it waits in the phone's looper.
@@ -44,7 +46,7 @@ namespace LichTiViVN.Droid
                 Console.WriteLine("[alert] " + alert.Title + ": " + alert.Message + " [" + alert.Cancel + "]");
                 alert.SetResult(false);
             });
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify));
+            Directory.CreateDirectory(LocalData);
         }
 
         /// <summary>
@@ -73,15 +75,23 @@ namespace LichTiViVN.Droid
             }
         }
 
+        /// <summary>
+        /// Creates the app and shows it, holding the main thread as the phone's start does.
+        /// </summary>
+        public static App Start()
+        {
+            lock (MainThread)
+            {
+                var app = new App();
+                Show(app);
+                return app;
+            }
+        }
+
         public static int Main()
         {
             Init();
-            var app = default(App);
-            lock (MainThread)
-            {
-                app = new App();
-                Show(app);
-            }
+            var app = Start();
             var main = (MainPage)app.MainPage;
             var menu = (MasterPageCus)main.Master;
             if (!WaitFor(() => menu.ListView.ItemsSource != null))
@@ -147,7 +157,7 @@ namespace LichTiViVN.Droid
         /// </summary>
         class UserStore : IIsolatedStorageFile
         {
-            static readonly string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "UserStore");
+            static readonly string Root = Path.Combine(LocalData, "UserStore");
 
             static string Full(string path) => Path.Combine(Root, path);
 

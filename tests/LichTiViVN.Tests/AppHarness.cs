@@ -44,13 +44,7 @@ namespace LichTiViVN.Tests
         /// </summary>
         public static MainPage Launch()
         {
-            var app = default(App);
-            lock (FormsHost.MainThread)
-            {
-                app = new App();
-                FormsHost.Show(app);
-            }
-            var main = (MainPage)app.MainPage;
+            var main = (MainPage)FormsHost.Start().MainPage;
             WaitFor(() => Menu(main).ListView.ItemsSource != null);
             return main;
         }

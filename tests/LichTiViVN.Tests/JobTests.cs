@@ -50,6 +50,30 @@ namespace LichTiViVN.Tests
 
         static TabbedPage Tabs(MainPage main) => (TabbedPage)Current(main);
 
+        /// <summary>
+        /// Shows the on-air tab and waits for its programmes.
+        /// </summary>
+        static SearchProgram OnAirTab(MainPage main)
+        {
+            var tab = (SearchProgram)Tabs(main).Children[1];
+            tab.SendAppearing();
+            WaitFor(() => ((SearchProgramViewModel)tab.BindingContext).ProgramGroup.Count > 0);
+            return tab;
+        }
+
+        /// <summary>
+        /// Searches the word on the search tab and waits for the new result.
+        /// </summary>
+        static void Search(SearchProgramAdv tab, string word)
+        {
+            var model = (SearchProgramAdvViewModel)tab.BindingContext;
+            var before = model.ProgramGroup;
+            var bar = Named<SearchBar>(tab, "SearchBar");
+            bar.Text = word;
+            ((ISearchBarController)bar).OnSearchButtonPressed();
+            WaitFor(() => model.ProgramGroup != before);
+        }
+
         [Fact]
         public void Start_ShowsTheProvidersUnderTheirGroupsAndTheThreeTabs()
         {
@@ -145,10 +169,8 @@ namespace LichTiViVN.Tests
         [Fact]
         public void OnAirTab_ListsNowAndSoonByChannel_AndItsSearchBarFilters()
         {
-            var tab = (SearchProgram)Tabs(Launch()).Children[1];
+            var tab = OnAirTab(Launch());
             var model = (SearchProgramViewModel)tab.BindingContext;
-            tab.SendAppearing();
-            WaitFor(() => model.ProgramGroup.Count > 0);
             Assert.Equal(11, model.ProgramGroup.Count);
             Assert.All(model.ProgramGroup, g =>
             {
@@ -169,24 +191,16 @@ namespace LichTiViVN.Tests
         {
             var tab = (SearchProgramAdv)Tabs(Launch()).Children[2];
             var model = (SearchProgramAdvViewModel)tab.BindingContext;
-            var bar = Named<SearchBar>(tab, "SearchBar");
-            void Search(string word)
-            {
-                var before = model.ProgramGroup;
-                bar.Text = word;
-                ((ISearchBarController)bar).OnSearchButtonPressed();
-                WaitFor(() => model.ProgramGroup != before);
-            }
 
-            Search("Olympia");
+            Search(tab, "Olympia");
             Assert.Equal(15, model.ProgramGroup.Count);
             Assert.Contains("VTV3 - " + DateTime.Today.AddDays(-1).ToString("dd/MM/yyyy"), model.ProgramGroup.Select(g => g.Key));
             Named<CheckBox>(tab, "is_not_all").IsChecked = true;
-            Search("Olympia");
+            Search(tab, "Olympia");
             Assert.Equal(new[] { "VTV3 - " + Today, "VTV3 - " + Tomorrow }, model.ProgramGroup.Take(2).Select(g => g.Key));
             Assert.Equal(8, model.ProgramGroup.Count);
 
-            Search("không có từ này");
+            Search(tab, "không có từ này");
             Assert.Empty(model.ProgramGroup);
             Assert.Contains(Alerts, a => a.Contains("Không có chương trình"));
         }
@@ -233,18 +247,14 @@ namespace LichTiViVN.Tests
             ShareAndRemind(p => lstProgram.SelectedItem = p, "VTV1", day[0], day[1]);
             Remind(p => lstProgram.SelectedItem = p, "VTV1", day[2]);
 
-            var onAir = (SearchProgram)Tabs(Launch()).Children[1];
+            var onAir = OnAirTab(Launch());
             var onAirModel = (SearchProgramViewModel)onAir.BindingContext;
-            onAir.SendAppearing();
-            WaitFor(() => onAirModel.ProgramGroup.Count > 0);
             var onAirList = Named<ListView>(onAir, "lstView");
             ShareAndRemind(p => TapRow(onAirList, onAirModel.ProgramGroup, p), "VTV3", onAirModel.ProgramGroup[1][0], onAirModel.ProgramGroup[1].Last());
 
             var search = (SearchProgramAdv)Tabs(Launch()).Children[2];
             var searchModel = (SearchProgramAdvViewModel)search.BindingContext;
-            Named<SearchBar>(search, "SearchBar").Text = "Bóng đá";
-            ((ISearchBarController)Named<SearchBar>(search, "SearchBar")).OnSearchButtonPressed();
-            WaitFor(() => searchModel.ProgramGroup.Count > 0);
+            Search(search, "Bóng đá");
             var found = searchModel.ProgramGroup.SelectMany(g => g).ToList();
             ShareAndRemind(p => TapRow(Named<ListView>(search, "lstView"), searchModel.ProgramGroup, p), found[0].channel.name, found[0], found[1]);
         }
