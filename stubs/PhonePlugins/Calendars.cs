@@ -1,9 +1,13 @@
 // Stand-in for Plugin.Calendars: keeps the calendars and their events in memory, as the phone's
-// calendar would, so that they can be read back.
+// calendar would, so that they can be read back; like the phone's, it refuses the app until the
+// calendar permission is granted.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Calendars.Abstractions;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
 
 namespace Plugin.Calendars
 {
@@ -16,8 +20,22 @@ namespace Plugin.Calendars
     {
         public Dictionary<Calendar, List<CalendarEvent>> Events { get; } = new Dictionary<Calendar, List<CalendarEvent>>();
 
+        static void Allowed()
+        {
+            if (CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Calendar).Result != PermissionStatus.Granted)
+                throw new UnauthorizedAccessException("The calendar permission is not granted.");
+        }
+
+        public Task<IList<Calendar>> GetCalendarsAsync()
+        {
+            Allowed();
+            lock (Events)
+                return Task.FromResult<IList<Calendar>>(Events.Keys.ToList());
+        }
+
         public Task<Calendar> CreateCalendarAsync(string name, string color = null)
         {
+            Allowed();
             var calendar = new Calendar { Name = name, Color = color };
             lock (Events)
                 Events.Add(calendar, new List<CalendarEvent>());
@@ -26,6 +44,7 @@ namespace Plugin.Calendars
 
         public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
         {
+            Allowed();
             lock (Events)
             {
                 var events = Events[calendar];

@@ -108,6 +108,10 @@ namespace LichTiViVN.Tests
             Assert.Equal(new[] { 7, 6, 4 }, Channels(vtv).Select(c => c.ProgramCount));
             Assert.All(Channels(vtv).SelectMany(c => c.programs), p => Assert.Equal(Tomorrow, p.ShowTimeDate));
             Assert.Equal(new[] { Channels(vtv)[0].name, "7" }, Row(vtv, Channels(vtv)[0]).OfType<Label>().Select(l => l.Text));
+            var list = Named<CollectionView>(vtv, "lstChannel");
+            list.SelectedItem = Channels(vtv)[0];
+            WaitFor(() => Current(main) is ListProgram);
+            list.SelectedItem = null;
 
             Press(vtv.ToolbarItems[0]);
             Assert.IsType<HomeTabbedPage>(Current(main));
@@ -122,9 +126,15 @@ namespace LichTiViVN.Tests
             Assert.Equal(Today, day.Key);
             Assert.Equal(new[] { "Phim truyện", "Du lịch", "Âm nhạc" }, day.Select(p => p.name));
 
+            var lstProgram = Named<ListView>(page, "lstProgram");
+            Named<DatePicker>(page, "dtePicker").Date = DateTime.Today.AddDays(10);
+            WaitFor(() => lstProgram.Header != null);
+            Assert.Empty(Days(page));
+
             Named<DatePicker>(page, "dtePicker").Date = DateTime.Today.AddDays(1);
-            WaitFor(() => Days(page)[0].Key == Tomorrow);
+            WaitFor(() => Days(page).Count > 0 && Days(page)[0].Key == Tomorrow);
             Assert.Equal(3, Assert.Single(Days(page)).Count);
+            Assert.Null(lstProgram.Header);
         }
 
         [Fact]
@@ -138,8 +148,14 @@ namespace LichTiViVN.Tests
             WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 1);
             var saved = App.Database.GetChannelsAsync().Result[0];
             Assert.Equal((102, "VTV3", "VTV3", 11, 1, "vtv3", true), (saved.ChannelId, saved.ChannelName, saved.ChannelCode, saved.NhaCungCapId, saved.NhaCungCapParentId, saved.Ident00, saved.Is_LoadProgram));
+            Assert.Equal("star.png", ((FileImageSource)page.ToolbarItems[0].IconImageSource).File);
 
             SheetAnswer = "Bỏ yêu thích";
+            Press(page.ToolbarItems[0]);
+            WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 0);
+            Assert.Equal("star2.png", ((FileImageSource)page.ToolbarItems[0].IconImageSource).File);
+            Press(page.ToolbarItems[0]);
+            WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 1);
             Press(OpenChannel(main, "VTV", "VTV3").ToolbarItems[0]);
             WaitFor(() => App.Database.GetChannelsAsync().Result.Count == 0);
         }
@@ -164,12 +180,17 @@ namespace LichTiViVN.Tests
             var page = (ListProgram)Current(main);
             Assert.Equal(new[] { Today, Tomorrow }, Days(page).Take(2).Select(d => d.Key));
             Assert.All(Days(page), d => Assert.Equal(4, d.Count));
+            list.SelectedItem = null;
+            Assert.False(((Acr.UserDialogs.UserDialogs)Acr.UserDialogs.UserDialogs.Instance).IsLoading);
         }
 
         [Fact]
         public void OnAirTab_ListsNowAndSoonByChannel_AndItsSearchBarFilters()
         {
-            var tab = OnAirTab(Launch());
+            var main = Launch();
+            Named<SearchBar>(Tabs(main).Children[1], "SearchBar").Text = "Ph";
+            Assert.Empty(((SearchProgramViewModel)Tabs(main).Children[1].BindingContext).ProgramGroup);
+            var tab = OnAirTab(main);
             var model = (SearchProgramViewModel)tab.BindingContext;
             Assert.Equal(11, model.ProgramGroup.Count);
             Assert.All(model.ProgramGroup, g =>
@@ -246,6 +267,7 @@ namespace LichTiViVN.Tests
             var day = Days(schedule).Single();
             ShareAndRemind(p => lstProgram.SelectedItem = p, "VTV1", day[0], day[1]);
             Remind(p => lstProgram.SelectedItem = p, "VTV1", day[2]);
+            lstProgram.SelectedItem = null;
 
             var onAir = OnAirTab(Launch());
             var onAirModel = (SearchProgramViewModel)onAir.BindingContext;
@@ -260,11 +282,22 @@ namespace LichTiViVN.Tests
         }
 
         [Fact]
-        public void Reminder_OnListProgram_NeedsTheCalendarPermission()
+        public void Reminder_NeedsTheCalendarPermission()
         {
             CrossPermissions.Current.Reset();
             CrossPermissions.Current.UserAnswer = PermissionStatus.Denied;
             CrossCalendars.Current.Events.Clear();
+            Alerts.Clear();
+            SheetAnswer = "Thêm nhắc nhở";
+            var onAir = OnAirTab(Launch());
+            var onAirGroups = ((SearchProgramViewModel)onAir.BindingContext).ProgramGroup;
+            TapRow(Named<ListView>(onAir, "lstView"), onAirGroups, onAirGroups[0][0]);
+            var search = (SearchProgramAdv)Tabs(Launch()).Children[2];
+            Search(search, "Phim");
+            var found = ((SearchProgramAdvViewModel)search.BindingContext).ProgramGroup;
+            TapRow(Named<ListView>(search, "lstView"), found, found[0][0]);
+            Assert.Equal(2, Alerts.Count(a => a.EndsWith("Không thể tạo nhắc nhở")));
+
             var page = OpenChannel(Launch(), "VTC", "VTC1");
             var day = Days(page).Single();
             SheetAnswer = "Thêm nhắc nhở";

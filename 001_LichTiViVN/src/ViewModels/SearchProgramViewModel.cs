@@ -45,11 +45,13 @@ namespace LichTiViVN.ViewModels
         }
 
         /// <summary>
-        /// Filters locally without a server call. Search runs before GetData has loaded data
-        /// throws, because programTemp is still null.
+        /// Filters locally without a server call. Before GetData has loaded data, programTemp is
+        /// still null and there is nothing to filter.
         /// </summary>
         private void Search(string key)
         {
+            if (programTemp == null)
+                return;
             // Null or empty text restores the full list grouped by channel name.
             if (!string.IsNullOrEmpty(key))
             {

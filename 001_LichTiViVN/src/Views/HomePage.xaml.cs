@@ -66,8 +66,11 @@ namespace LichTiViVN.Views
 
         private async void LstChannel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Single selection means the first selected item is the tapped channel.
+            // Single selection means the first selected item is the tapped channel; a cleared
+            // selection has none.
             var item = e.CurrentSelection.FirstOrDefault() as ChannelDb;
+            if (item == null)
+                return;
 
             var indicatorConfig = UserDialogs.Instance;
             indicatorConfig.ShowLoading("Đang tải dữ liệu");

@@ -80,9 +80,11 @@ namespace LichTiViVN.Views
         }
         private async void LstChannel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // A selection can be cleared, which makes CurrentSelection empty and item null; the
-            // branches below dereference item without a check.
+            // A selection can be cleared, which makes CurrentSelection empty and item null; then
+            // nothing opens.
             var item = e.CurrentSelection.FirstOrDefault() as Channel;
+            if (item == null)
+                return;
             // With counts loaded, ListProgram gets false, so it fetches the day's programmes
             // itself; otherwise they are fetched here and it is given true.
             if (_is_LoadProgram)

@@ -91,8 +91,8 @@ namespace LichTiViVN.Views
         }
 
         /// <summary>
-        /// Toggles the favourite state stored in App.Database; the toolbar icon chosen in the
-        /// constructor is not changed here, so it only reflects the state the page was opened with.
+        /// Toggles the favourite state stored in App.Database, on the channel and in the toolbar
+        /// icon.
         /// </summary>
         async void ToolbarItem_Clicked(object sender, EventArgs e)
         {
@@ -106,6 +106,8 @@ namespace LichTiViVN.Views
                     // the Channel passed in.
                     var model = await App.Database.GetChannelAsync(_channel.FavoriteId);
                     await App.Database.DeleteChannelAsync(model);
+                    _channel.Is_Favorite = false;
+                    ((ToolbarItem)sender).IconImageSource = ImageSource.FromFile("star2.png");
                     await DisplayAlert("Thông báo", "Đã bỏ yêu thích kênh này", "Đóng");
                 }
 
@@ -129,6 +131,9 @@ namespace LichTiViVN.Views
                 modelDb.image = _channel.image;
                 modelDb.Ident00 = _channel.ident00;
                 await App.Database.SaveChannelAsync(modelDb);
+                _channel.Is_Favorite = true;
+                _channel.FavoriteId = modelDb.ID;
+                ((ToolbarItem)sender).IconImageSource = ImageSource.FromFile("star.png");
                 await DisplayAlert("Thông báo", "Đã yêu thích kênh này", "Đóng");
             }
         }
@@ -165,13 +170,13 @@ namespace LichTiViVN.Views
             // Loading is hidden before any UI update, but if PostURI or deserialisation throws,
             // the dialog stays up because nothing here catches it.
             dialog.HideLoading();
-            // When the day has no programmes the previous day's list stays as ItemsSource and only
-            // the header message is added; when it has programmes, an earlier header message is
-            // not removed.
+            // When the day has no programmes the list is emptied and the header message is added;
+            // when it has programmes, an earlier header message is removed.
             if (channels.Count == 0)
             {
                 Device.BeginInvokeOnMainThread(() =>
             {
+                lstProgram.ItemsSource = new List<Grouping<string, Program>>();
                 lstProgram.SeparatorVisibility = SeparatorVisibility.None;
                 lstProgram.Header = new StackLayout
                 {
@@ -193,16 +198,20 @@ namespace LichTiViVN.Views
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     lstProgram.ItemsSource = menuGrouping;
+                    lstProgram.Header = null;
+                    lstProgram.SeparatorVisibility = SeparatorVisibility.Default;
                 });
             }
         }
         /// <summary>
         /// ItemSelected also fires when the selection is cleared, in which case item is null and
-        /// building mess throws.
+        /// nothing is shown.
         /// </summary>
         async void LstProgram_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var item = e.SelectedItem as Program;
+            if (item == null)
+                return;
             // Example: channel "VTV1", programme "News" at 19:00 on 5 March 2024 gives "VTV1 -
             // News - 05/03/2024 19:00".
             var mess = _channel.name + " - " + item.name + " - " + item.showingTime.ToString("dd/MM/yyyy HH:mm");
@@ -239,9 +248,9 @@ namespace LichTiViVN.Views
                         {
                             if (data.Key == Permission.Calendar && data.Value == Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                             {
-                                // A new calendar named after the channel is created on every
-                                // reminder rather than reusing an existing one.
-                                var calendar = await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + _channel.name);
+                                // The calendar named after the channel is reused, or created for
+                                // the first reminder.
+                                var calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + _channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + _channel.name);
                                 var calevent = new CalendarEvent();
                                 calevent.Location = "Chỗ nào có Tivi :)))";
                                 calevent.Name = "Xem Tivi kênh " + _channel.name;
@@ -269,7 +278,7 @@ namespace LichTiViVN.Views
                     {
                         // This branch repeats the granted-permission path above; changes to the
                         // event must be made in both places.
-                        var calendar = await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + _channel.name);
+                        var calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + _channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + _channel.name);
                         var calevent = new CalendarEvent();
                         calevent.Location = "Chỗ nào có Tivi :)))";
                         calevent.Name = "Xem Tivi kênh " + _channel.name;
@@ -287,6 +296,7 @@ namespace LichTiViVN.Views
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert("Thông báo", "Không thể tạo nhắc nhở", "OK");
                 }
             }
 

@@ -4,6 +4,7 @@ using Plugin.Calendars;
 using Plugin.Calendars.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -47,13 +48,21 @@ namespace LichTiViVN.Views
             // GetData runs on every appearance, so returning to the page reloads the list.
             await model.GetData();
             // An empty ProgramGroup after loading shows a notice as the list header instead of
-            // rows.
+            // rows; rows loaded later remove it.
             if (model.ProgramGroup.Count == 0)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     lstView.SeparatorVisibility = SeparatorVisibility.None;
                     lstView.Header = new StackLayout() { Children = { new Label() { Text = "Đang cập nhật dữ liệu.", FontAttributes = FontAttributes.Bold, Margin=new Thickness(10), VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center } } };
+                });
+            }
+            else
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    lstView.SeparatorVisibility = SeparatorVisibility.Default;
+                    lstView.Header = null;
                 });
             }
 
@@ -77,22 +86,31 @@ namespace LichTiViVN.Views
             }
             else if (result == "Thêm nhắc nhở")
             {
-                // A new calendar is created for every reminder added, named after the channel.
-                Calendar calendar = await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name, null);
-                CalendarEvent calevent = new CalendarEvent();
-                calevent.Location = "Chỗ nào có Tivi :)))";
-                calevent.Name = "Xem Tivi kênh " + item.channel.name;
-                calevent.Start = Convert.ToDateTime(item.showingTime);
-                // The event is given a fixed one-hour length, e.g. 20:00 to 21:00.
-                calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
-                calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
-                CalendarEventReminder cal = new CalendarEventReminder();
-                cal.Method = CalendarReminderMethod.Alert;
-                // The alert fires ten minutes before Start, e.g. at 19:50 for a 20:00 program.
-                cal.TimeBefore = TimeSpan.FromMinutes(10);
-                calevent.Reminders = new List<CalendarEventReminder> { cal };
-                await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
-                await this.DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
+                try
+                {
+                    // The calendar named after the channel is reused, or created for the first
+                    // reminder.
+                    Calendar calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + item.channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name, null);
+                    CalendarEvent calevent = new CalendarEvent();
+                    calevent.Location = "Chỗ nào có Tivi :)))";
+                    calevent.Name = "Xem Tivi kênh " + item.channel.name;
+                    calevent.Start = Convert.ToDateTime(item.showingTime);
+                    // The event is given a fixed one-hour length, e.g. 20:00 to 21:00.
+                    calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                    calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
+                    CalendarEventReminder cal = new CalendarEventReminder();
+                    cal.Method = CalendarReminderMethod.Alert;
+                    // The alert fires ten minutes before Start, e.g. at 19:50 for a 20:00 program.
+                    cal.TimeBefore = TimeSpan.FromMinutes(10);
+                    calevent.Reminders = new List<CalendarEventReminder> { cal };
+                    await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
+                    await this.DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
+                }
+                catch (Exception)
+                {
+                    // No calendar permission, or the calendar store failed.
+                    await this.DisplayAlert("Thông báo", "Không thể tạo nhắc nhở", "OK");
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using LichTiViVN.ViewModels;
@@ -63,27 +64,37 @@ namespace LichTiViVN.Views
             }
             else if (result == "Thêm nhắc nhở")
             {
-                var calendar = await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name);
-                var calevent = new CalendarEvent();
-                calevent.Location = "Chỗ nào có Tivi :)))";
-                calevent.Name = "Xem Tivi kênh " + item.channel.name;
-                calevent.Start = Convert.ToDateTime(item.showingTime);
-                // The event lasts one hour from the showing time, e.g. 20:00 to 21:00, whatever
-                // the programme's real length.
-                calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
-                calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
-
-                // A single alert ten minutes before the start, e.g. 19:50 for a 20:00 showing.
-                var cal = new CalendarEventReminder()
+                try
                 {
-                    Method = CalendarReminderMethod.Alert,
-                    TimeBefore = TimeSpan.FromMinutes(10)
-                };
-                calevent.Reminders = new List<CalendarEventReminder> { cal };
+                    // The calendar named after the channel is reused, or created for the first
+                    // reminder.
+                    var calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + item.channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name);
+                    var calevent = new CalendarEvent();
+                    calevent.Location = "Chỗ nào có Tivi :)))";
+                    calevent.Name = "Xem Tivi kênh " + item.channel.name;
+                    calevent.Start = Convert.ToDateTime(item.showingTime);
+                    // The event lasts one hour from the showing time, e.g. 20:00 to 21:00, whatever
+                    // the programme's real length.
+                    calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                    calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
 
-                await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
+                    // A single alert ten minutes before the start, e.g. 19:50 for a 20:00 showing.
+                    var cal = new CalendarEventReminder()
+                    {
+                        Method = CalendarReminderMethod.Alert,
+                        TimeBefore = TimeSpan.FromMinutes(10)
+                    };
+                    calevent.Reminders = new List<CalendarEventReminder> { cal };
 
-                await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
+                    await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
+
+                    await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
+                }
+                catch (Exception)
+                {
+                    // No calendar permission, or the calendar store failed.
+                    await DisplayAlert("Thông báo", "Không thể tạo nhắc nhở", "OK");
+                }
             }
         }
 
