@@ -27,12 +27,12 @@ namespace LichTiViVN.Views
             this.BindingContext = model;
             // Group headers show each group's Key; the custom header template below renders that
             // same Key as a bold strip.
-            lstView.GroupDisplayBinding = new Binding("Key", BindingMode.Default, null, null, null);
+            lstView.GroupDisplayBinding = new Binding("Key");
             lstView.GroupHeaderTemplate = new DataTemplate(() => {
 
                 Label label = new Label();
                 label.VerticalTextAlignment = TextAlignment.Center;
-                label.SetBinding(Label.TextProperty, "Key", BindingMode.Default, null, null);
+                label.SetBinding(Label.TextProperty, "Key");
                 label.FontAttributes = FontAttributes.Bold;
                 label.FontSize = 22;
                 label.BackgroundColor =  Color.FromHex("#db7734");
@@ -90,7 +90,7 @@ namespace LichTiViVN.Views
                 {
                     // The calendar named after the channel is reused, or created for the first
                     // reminder.
-                    Calendar calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + item.channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name, null);
+                    Calendar calendar = (await CrossCalendars.Current.GetCalendarsAsync()).FirstOrDefault(x => x.Name == "Xem Tivi kênh " + item.channel.name) ?? await CrossCalendars.Current.CreateCalendarAsync("Xem Tivi kênh " + item.channel.name);
                     CalendarEvent calevent = new CalendarEvent();
                     calevent.Location = "Chỗ nào có Tivi :)))";
                     calevent.Name = "Xem Tivi kênh " + item.channel.name;

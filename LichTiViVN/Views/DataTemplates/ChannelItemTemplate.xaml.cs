@@ -19,10 +19,10 @@ namespace LichTiViVN.Views.DataTemplates
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
-                    this.Visual = Xamarin.Forms.VisualMarker.Default;
+                    this.Visual = VisualMarker.Default;
                     break;
                 case Device.Android:
-                    this.Visual = Xamarin.Forms.VisualMarker.Material;
+                    this.Visual = VisualMarker.Material;
                     break;
             }
         }
