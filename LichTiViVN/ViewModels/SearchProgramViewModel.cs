@@ -90,8 +90,7 @@ namespace LichTiViVN.ViewModels
             {
                 return;
             }
-            List<Models.Program> model = new List<Models.Program>();
-            model = JsonConvert.DeserializeObject<List<Models.Program>>(content);
+            List<Models.Program> model = JsonConvert.DeserializeObject<List<Models.Program>>(content);
 
 
             IEnumerable<Grouping<string, Models.Program>> menuGrouping = from program in model

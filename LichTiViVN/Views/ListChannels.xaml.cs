@@ -129,12 +129,11 @@ namespace LichTiViVN.Views
 
         private async void DtePicker_DateSelected(object sender, DateChangedEventArgs e)
         {
-            var date = e.NewDate;
             var dialogs = UserDialogs.Instance;
             dialogs.ShowLoading("Đang tải dữ liệu");
             // Unlike the constructor, this handler already runs on the UI thread, so the invoke
             // only queues the update after Init returns.
-            await model.Init(_NhaCungCapParentId, _NhaCungCapId, _is_LoadProgram, date, _ident00);
+            await model.Init(_NhaCungCapParentId, _NhaCungCapId, _is_LoadProgram, e.NewDate, _ident00);
             Device.BeginInvokeOnMainThread(() =>
             {
                 dialogs.HideLoading();

@@ -145,7 +145,6 @@ namespace LichTiViVN.Views
         {
             if (_is_LoadProgram)
                 return;
-            var dte = e.NewDate;
             var dialog = UserDialogs.Instance;
             dialog.ShowLoading("Đang tải dữ liệu");
             var model = new ChannelPost();
@@ -154,7 +153,7 @@ namespace LichTiViVN.Views
             // request.
             model.NhaCungCapId = "0";
             model.Is_LoadProgram = false;
-            model.dateTime = dte;
+            model.dateTime = e.NewDate;
             model.Ident00 = _channel.ident00;
             model.ChannelId = _channel.id;
             String content = JsonConvert.SerializeObject(model);
@@ -254,10 +253,10 @@ namespace LichTiViVN.Views
                                 var calevent = new CalendarEvent();
                                 calevent.Location = "Chỗ nào có Tivi :)))";
                                 calevent.Name = "Xem Tivi kênh " + _channel.name;
-                                calevent.Start = Convert.ToDateTime(item.showingTime);
+                                calevent.Start = item.showingTime;
                                 // The event length is fixed at one hour after the start, since the
                                 // programme's own end time is not used.
-                                calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                                calevent.End = item.showingTime.AddHours(1);
                                 calevent.Description = "Xem " + item.name + " trên kênh " + _channel.name;
                                 var cal = new CalendarEventReminder();
                                 cal.Method = CalendarReminderMethod.Alert;
@@ -282,8 +281,8 @@ namespace LichTiViVN.Views
                         var calevent = new CalendarEvent();
                         calevent.Location = "Chỗ nào có Tivi :)))";
                         calevent.Name = "Xem Tivi kênh " + _channel.name;
-                        calevent.Start = Convert.ToDateTime(item.showingTime);
-                        calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                        calevent.Start = item.showingTime;
+                        calevent.End = item.showingTime.AddHours(1);
                         calevent.Description = "Xem " + item.name + " trên kênh " + _channel.name;
                         var cal = new CalendarEventReminder();
                         cal.Method = CalendarReminderMethod.Alert;

@@ -24,8 +24,7 @@ namespace LichTiViVN.Views
 			// Subscribed before the current state is read, so a change that happens during startup
 			// is still handled; the check below only covers the state at launch.
 			Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
-            var networkConnection = Connectivity.NetworkAccess;
-            if (networkConnection != NetworkAccess.Internet)
+            if (Connectivity.NetworkAccess != NetworkAccess.Internet)
 			{
                 DependencyService.Get<IMessage>().ShowMessLongTime("Vui lòng truy cập Internet để sử dụng ứng dung.");
             }
@@ -36,8 +35,7 @@ namespace LichTiViVN.Views
         /// </summary>
         async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
         {
-            var access = e.NetworkAccess;
-            if (access != NetworkAccess.Internet)
+            if (e.NetworkAccess != NetworkAccess.Internet)
 			{
                 DependencyService.Get<IMessage>().ShowMessLongTime("Vui lòng truy cập Internet để sử dụng ứng dung.");
             }

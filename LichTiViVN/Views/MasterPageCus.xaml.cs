@@ -81,7 +81,7 @@ namespace LichTiViVN.Views
                     label1.Margin = new Thickness(0, 10);
                     
                 }
-                var viewCell = new ViewCell
+                return new ViewCell
                 {
                     View = new StackLayout
                     {
@@ -94,7 +94,6 @@ namespace LichTiViVN.Views
                         Orientation = StackOrientation.Horizontal
                     }
                 };
-                return viewCell;
 
             });
          
@@ -104,7 +103,7 @@ namespace LichTiViVN.Views
             _listView.BackgroundColor = Color.FromHex("#3498db");
 			
             // Same colour as the list, so the area below a short list matches it.
-            var StackLayouttmp = new StackLayout
+            this.Content = new StackLayout
             {
                 BackgroundColor = Color.FromHex("#3498db"),
 				VerticalOptions = LayoutOptions.Fill,
@@ -113,7 +112,6 @@ namespace LichTiViVN.Views
                 }
             };
 
-            this.Content = StackLayouttmp;
 			this.Padding = new Thickness(3, 3, 0, 0);
             this.Title = "MENU";
             this.BackgroundColor = Color.FromHex("#2980b9");

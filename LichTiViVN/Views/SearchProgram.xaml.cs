@@ -94,9 +94,9 @@ namespace LichTiViVN.Views
                     CalendarEvent calevent = new CalendarEvent();
                     calevent.Location = "Chỗ nào có Tivi :)))";
                     calevent.Name = "Xem Tivi kênh " + item.channel.name;
-                    calevent.Start = Convert.ToDateTime(item.showingTime);
+                    calevent.Start = item.showingTime;
                     // The event is given a fixed one-hour length, e.g. 20:00 to 21:00.
-                    calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                    calevent.End = item.showingTime.AddHours(1);
                     calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
                     CalendarEventReminder cal = new CalendarEventReminder();
                     cal.Method = CalendarReminderMethod.Alert;

@@ -72,10 +72,10 @@ namespace LichTiViVN.Views
                     var calevent = new CalendarEvent();
                     calevent.Location = "Chỗ nào có Tivi :)))";
                     calevent.Name = "Xem Tivi kênh " + item.channel.name;
-                    calevent.Start = Convert.ToDateTime(item.showingTime);
+                    calevent.Start = item.showingTime;
                     // The event lasts one hour from the showing time, e.g. 20:00 to 21:00, whatever
                     // the programme's real length.
-                    calevent.End = Convert.ToDateTime(item.showingTime.AddHours(1));
+                    calevent.End = item.showingTime.AddHours(1);
                     calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
 
                     // A single alert ten minutes before the start, e.g. 19:50 for a 20:00 showing.
@@ -104,16 +104,14 @@ namespace LichTiViVN.Views
         /// </summary>
         void CheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            bool is_check = e.Value;
-            is_not_all.IsChecked = !is_check;
-            model.Is_All = is_check;
+            is_not_all.IsChecked = !e.Value;
+            model.Is_All = e.Value;
         }
 
         void Is_not_all_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
-            bool is_check = e.Value;
-            is_all.IsChecked = !is_check;
-            model.Is_All = !is_check;
+            is_all.IsChecked = !e.Value;
+            model.Is_All = !e.Value;
         }
     }
 }
