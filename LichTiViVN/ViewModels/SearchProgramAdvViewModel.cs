@@ -89,15 +89,15 @@ namespace LichTiViVN.ViewModels
             }
 
             // A LINQ query expression never yields null, so the branch below does not run.
-            IEnumerable<Grouping<string, Models.Program>> menuGrouping = from program in model
-                                                                         group program by program.GroupForSearch into menuGroup
-                                                                         select new Grouping<string, Models.Program>(menuGroup.Key, menuGroup);
-            if (menuGrouping == null)
+            IEnumerable<Grouping<string, Models.Program>> programGrouping = from program in model
+                                                                            group program by program.GroupForSearch into searchGroup
+                                                                            select new Grouping<string, Models.Program>(searchGroup.Key, searchGroup);
+            if (programGrouping == null)
             {
-                menuGrouping = new ObservableCollection<Grouping<string, Models.Program>>();
+                programGrouping = new ObservableCollection<Grouping<string, Models.Program>>();
             }
             // On no results this still assigns an empty collection, clearing any previous results.
-            ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(menuGrouping);
+            ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(programGrouping);
         }
     }
 }

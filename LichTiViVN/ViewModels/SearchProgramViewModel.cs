@@ -58,21 +58,21 @@ namespace LichTiViVN.ViewModels
                 // Programs lacking a name or genres are dropped from filtered results but still
                 // appear in the unfiltered list. Contains is ordinal and case-sensitive, so "Phim"
                 // does not match "phim".
-                IEnumerable<Grouping<string, Models.Program>> menuGrouping = from program in programTemp
+                IEnumerable<Grouping<string, Models.Program>> programGrouping = from program in programTemp
                                                                 where program.name != null && program.genres != null
                                                                 where program.name.Contains(key) || program.genres.Contains(key)
-                                                                group program by program.channel.name into menuGroup
-                                                                select new Grouping<string, Models.Program>(menuGroup.Key, menuGroup);
+                                                                group program by program.channel.name into channelGroup
+                                                                select new Grouping<string, Models.Program>(channelGroup.Key, channelGroup);
 
-                ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(menuGrouping);
+                ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(programGrouping);
             }
             else
             {
-                IEnumerable<Grouping<string, Models.Program>> menuGrouping = from program in programTemp
-                                                                             group program by program.channel.name into menuGroup
-                                                                             select new Grouping<string, Models.Program>(menuGroup.Key, menuGroup);
+                IEnumerable<Grouping<string, Models.Program>> programGrouping = from program in programTemp
+                                                                                group program by program.channel.name into channelGroup
+                                                                                select new Grouping<string, Models.Program>(channelGroup.Key, channelGroup);
 
-                ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(menuGrouping);
+                ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(programGrouping);
             }
         }
 
@@ -93,11 +93,11 @@ namespace LichTiViVN.ViewModels
             List<Models.Program> model = JsonConvert.DeserializeObject<List<Models.Program>>(content);
 
 
-            IEnumerable<Grouping<string, Models.Program>> menuGrouping = from program in model
-                                                                         group program by program.channel.name into menuGroup
-                                                                         select new Grouping<string, Models.Program>(menuGroup.Key, menuGroup);
+            IEnumerable<Grouping<string, Models.Program>> programGrouping = from program in model
+                                                                            group program by program.channel.name into channelGroup
+                                                                            select new Grouping<string, Models.Program>(channelGroup.Key, channelGroup);
 
-            ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(menuGrouping);
+            ProgramGroup = new ObservableCollection<Grouping<string, Models.Program>>(programGrouping);
             // Set only after a successful parse, so a failed load keeps the previous filter
             // source.
             programTemp = model;

@@ -72,8 +72,8 @@ namespace LichTiViVN.Views
             if (item == null)
                 return;
 
-            var indicatorConfig = UserDialogs.Instance;
-            indicatorConfig.ShowLoading("Đang tải dữ liệu");
+            var dialogs = UserDialogs.Instance;
+            dialogs.ShowLoading("Đang tải dữ liệu");
             ChannelPost model = new ChannelPost();
             model.NhaCungCapParentId = item.NhaCungCapParentId.ToString();
             model.NhaCungCapId = item.NhaCungCapId.ToString();
@@ -87,23 +87,23 @@ namespace LichTiViVN.Views
 
             var data = await Helper.PostURI(new Uri(Contants.UrlContant.GetProgramsChannelFavorite), content);
 
-            List<Program> channels;
+            List<Program> programs;
             // An empty reply counts as no programmes rather than being handed to the JSON parser.
             if (data == "")
             {
-                channels = new List<Program>();
+                programs = new List<Program>();
             }
             else
             {
-                channels = JsonConvert.DeserializeObject<List<Program>>(data);
+                programs = JsonConvert.DeserializeObject<List<Program>>(data);
             }
             // The loading dialog is hidden before either branch navigates, so it does not stay
             // over the next page.
-            indicatorConfig.HideLoading();
+            dialogs.HideLoading();
 
             // With no programmes, a channel flagged to load programmes swaps the detail page to
             // its channel list instead of opening an empty schedule.
-            if (channels.Count == 0 && item.Is_LoadProgram == true)
+            if (programs.Count == 0 && item.Is_LoadProgram == true)
             {
                 var navPageChannels = new Xamarin.Forms.NavigationPage(new ListChannels(item.name, item.NhaCungCapParentId.ToString(), item.ChannelId.ToString(), item.Is_LoadProgram, item.Ident00));
                 navPageChannels.On<iOS>().SetPrefersLargeTitles(true);
@@ -115,7 +115,7 @@ namespace LichTiViVN.Views
             else
             {
                 var channel = new Channel();
-                channel.programs = channels;
+                channel.programs = programs;
                 channel.ChannelCode = item.ChannelCode;
                 channel.FavoriteId = item.ID;
                 channel.id = item.ChannelId;

@@ -109,18 +109,18 @@ namespace LichTiViVN.Views
                 string jsonString = JsonConvert.SerializeObject(ChannelModel);
                 HttpContent content = new StringContent(jsonString, Encoding.UTF8, "application/json");
                 var data = await Helper.PostURI(new Uri(Contants.UrlContant.GetListProgramsUrl), content);
-                List<Program> channels;
+                List<Program> programs;
                 // An empty response becomes an empty list, so the detail page still opens with no
                 // programmes.
                 if (data == "")
                 {
-                    channels = new List<Program>();
+                    programs = new List<Program>();
                 }
                 else {
-                    channels = JsonConvert.DeserializeObject<List<Program>>(data);
+                    programs = JsonConvert.DeserializeObject<List<Program>>(data);
                 }
                 dialogs.HideLoading();
-                item.programs = channels;
+                item.programs = programs;
                 var detailPage = new ListProgram(item, true, dtePicker.Date, _NhaCungCapParentId,false);
                 Xamarin.Forms.PlatformConfiguration.iOSSpecific.NavigationPage.SetPrefersLargeTitles(detailPage, true);
                 await Navigation.PushAsync(detailPage);

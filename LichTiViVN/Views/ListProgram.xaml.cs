@@ -53,10 +53,10 @@ namespace LichTiViVN.Views
 
             // Programmes are grouped by the ShowTimeDate string, so each group header shows that
             // text as its day; groups appear in the order their first programme appears.
-            var menuGrouping = from program in data.programs
-                               group program by program.ShowTimeDate into menuGroup
-                               select new Grouping<string, Program>(menuGroup.Key, menuGroup);
-            lstProgram.ItemsSource = menuGrouping;
+            var programGrouping = from program in data.programs
+                                  group program by program.ShowTimeDate into dayGroup
+                                  select new Grouping<string, Program>(dayGroup.Key, dayGroup);
+            lstProgram.ItemsSource = programGrouping;
             lstProgram.ItemTemplate = new ProgramDataTemplateSelector()
             {
                 ValidTemplate = new DataTemplate(typeof(ProgramItemTempalte)),
@@ -161,17 +161,17 @@ namespace LichTiViVN.Views
             var uri = new Uri(Contants.UrlContant.GetListProgramsUrl);
 
             var data = await Helper.PostURI(uri, c);
-            var channels = new List<Program>();
+            var programs = new List<Program>();
             // An empty response is treated as "no programmes" instead of being passed to the JSON
             // parser.
             if (data != "")
-                channels = JsonConvert.DeserializeObject<List<Program>>(data);
+                programs = JsonConvert.DeserializeObject<List<Program>>(data);
             // Loading is hidden before any UI update, but if PostURI or deserialisation throws,
             // the dialog stays up because nothing here catches it.
             dialog.HideLoading();
             // When the day has no programmes the list is emptied and the header message is added;
             // when it has programmes, an earlier header message is removed.
-            if (channels.Count == 0)
+            if (programs.Count == 0)
             {
                 Device.BeginInvokeOnMainThread(() =>
             {
@@ -191,12 +191,12 @@ namespace LichTiViVN.Views
             }
             else
             {
-                var menuGrouping = from program in channels
-                                   group program by program.ShowTimeDate into menuGroup
-                                   select new Grouping<string, Program>(menuGroup.Key, menuGroup);
+                var programGrouping = from program in programs
+                                      group program by program.ShowTimeDate into dayGroup
+                                      select new Grouping<string, Program>(dayGroup.Key, dayGroup);
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    lstProgram.ItemsSource = menuGrouping;
+                    lstProgram.ItemsSource = programGrouping;
                     lstProgram.Header = null;
                     lstProgram.SeparatorVisibility = SeparatorVisibility.Default;
                 });
@@ -258,10 +258,10 @@ namespace LichTiViVN.Views
                                 // programme's own end time is not used.
                                 calevent.End = item.showingTime.AddHours(1);
                                 calevent.Description = "Xem " + item.name + " trên kênh " + _channel.name;
-                                var cal = new CalendarEventReminder();
-                                cal.Method = CalendarReminderMethod.Alert;
-                                cal.TimeBefore = TimeSpan.FromMinutes(10);
-                                calevent.Reminders = new List<CalendarEventReminder> { cal };
+                                var reminder = new CalendarEventReminder();
+                                reminder.Method = CalendarReminderMethod.Alert;
+                                reminder.TimeBefore = TimeSpan.FromMinutes(10);
+                                calevent.Reminders = new List<CalendarEventReminder> { reminder };
                                 await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
                                 await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
                                 DependencyService.Get<IAdInterstitial>().ShowAd();
@@ -284,10 +284,10 @@ namespace LichTiViVN.Views
                         calevent.Start = item.showingTime;
                         calevent.End = item.showingTime.AddHours(1);
                         calevent.Description = "Xem " + item.name + " trên kênh " + _channel.name;
-                        var cal = new CalendarEventReminder();
-                        cal.Method = CalendarReminderMethod.Alert;
-                        cal.TimeBefore = TimeSpan.FromMinutes(10);
-                        calevent.Reminders = new List<CalendarEventReminder> { cal };
+                        var reminder = new CalendarEventReminder();
+                        reminder.Method = CalendarReminderMethod.Alert;
+                        reminder.TimeBefore = TimeSpan.FromMinutes(10);
+                        calevent.Reminders = new List<CalendarEventReminder> { reminder };
                         await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
                         await DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
                         DependencyService.Get<IAdInterstitial>().ShowAd();

@@ -66,19 +66,19 @@ namespace LichTiViVN.Views
                     FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
                     FontAttributes = FontAttributes.Bold
                 };
-                var label1 = new Label();
-                label1.SetBinding(Label.TextProperty, "name");
-                label1.FontAttributes = FontAttributes.Bold;
-                label1.TextColor = Color.White;
-                label1.VerticalOptions = LayoutOptions.Center;
-                label1.Margin = new Thickness(0, 3);
-                label1.FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label));
+                var nameLabel = new Label();
+                nameLabel.SetBinding(Label.TextProperty, "name");
+                nameLabel.FontAttributes = FontAttributes.Bold;
+                nameLabel.TextColor = Color.White;
+                nameLabel.VerticalOptions = LayoutOptions.Center;
+                nameLabel.Margin = new Thickness(0, 3);
+                nameLabel.FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label));
                 // Tablets use the Large font size for both labels and a margin of 10 instead of 3.
                 if (Device.Idiom == TargetIdiom.Tablet)
                 {
-                    label1.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
+                    nameLabel.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
                     label.FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label));
-                    label1.Margin = new Thickness(0, 10);
+                    nameLabel.Margin = new Thickness(0, 10);
                     
                 }
                 return new ViewCell
@@ -88,7 +88,7 @@ namespace LichTiViVN.Views
                         Margin = new Thickness(5),
                         Children = {
                             label,
-                            label1,
+                            nameLabel,
                         },
                         Spacing = 5,
                         Orientation = StackOrientation.Horizontal

@@ -98,11 +98,11 @@ namespace LichTiViVN.Views
                     // The event is given a fixed one-hour length, e.g. 20:00 to 21:00.
                     calevent.End = item.showingTime.AddHours(1);
                     calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
-                    CalendarEventReminder cal = new CalendarEventReminder();
-                    cal.Method = CalendarReminderMethod.Alert;
+                    CalendarEventReminder reminder = new CalendarEventReminder();
+                    reminder.Method = CalendarReminderMethod.Alert;
                     // The alert fires ten minutes before Start, e.g. at 19:50 for a 20:00 program.
-                    cal.TimeBefore = TimeSpan.FromMinutes(10);
-                    calevent.Reminders = new List<CalendarEventReminder> { cal };
+                    reminder.TimeBefore = TimeSpan.FromMinutes(10);
+                    calevent.Reminders = new List<CalendarEventReminder> { reminder };
                     await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
                     await this.DisplayAlert("Thông báo", "Đã thêm sự kiện và nhắc nhở", "Ok");
                 }

@@ -79,12 +79,12 @@ namespace LichTiViVN.Views
                     calevent.Description = "Xem " + item.name + " trên kênh " + item.channel.name;
 
                     // A single alert ten minutes before the start, e.g. 19:50 for a 20:00 showing.
-                    var cal = new CalendarEventReminder()
+                    var reminder = new CalendarEventReminder()
                     {
                         Method = CalendarReminderMethod.Alert,
                         TimeBefore = TimeSpan.FromMinutes(10)
                     };
-                    calevent.Reminders = new List<CalendarEventReminder> { cal };
+                    calevent.Reminders = new List<CalendarEventReminder> { reminder };
 
                     await CrossCalendars.Current.AddOrUpdateEventAsync(calendar, calevent);
 
