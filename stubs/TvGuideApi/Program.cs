@@ -24,7 +24,7 @@ namespace TvGuideApi
     public static class Program
     {
         const int DaysAround = 7;
-        const int HoursAhead = 3;
+        public const int HoursAhead = 3;
 
         public static void Main(string[] args) => Build(args).Run();
 

@@ -196,7 +196,7 @@ namespace LichTiViVN.Tests
             Assert.All(model.ProgramGroup, g =>
             {
                 Assert.Equal(g.Key, g[0].channel.name);
-                Assert.True(g[0].showingTime <= DateTime.Now && g.All(p => p.showingTime <= DateTime.Now.AddHours(3)));
+                Assert.True(g[0].showingTime <= DateTime.Now && g.All(p => p.showingTime <= DateTime.Now.AddHours(TvGuideApi.Program.HoursAhead)));
             });
 
             var bar = Named<SearchBar>(tab, "SearchBar");
